@@ -58,6 +58,7 @@ namespace WebBillPrinter
 		private void InitializeComponent()
 		{    
 			this.ibtnMain.Click += new System.Web.UI.ImageClickEventHandler(this.ibtnMain_Click);
+			this.lbtnMain.Click += new System.EventHandler(this.lbtnMain_Click);
 			this.ibtnHistory.Click += new System.Web.UI.ImageClickEventHandler(this.ibtnHistory_Click);
 			this.lbtnHistory.Click += new System.EventHandler(this.lbtnHistory_Click);
 			this.ibtnBills.Click += new System.Web.UI.ImageClickEventHandler(this.ibtnData_Click);
