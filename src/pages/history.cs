@@ -313,6 +313,8 @@ namespace WebBillPrinter.pages
 				DataGrid_DY.CurrentPageIndex   =   Page;
 				FillGrid(DataGrid_DY,strWhere,strSort);	
 				DataGrid_DY.DataBind();
+				// Mono's DataGrid shows a page past the last one empty, where .NET's throws: throw as .NET does.
+				if(DataGrid_DY.CurrentPageIndex>=DataGrid_DY.PageCount) throw new HttpException("Invalid CurrentPageIndex value.");
 			}
 			catch
 			{

@@ -305,6 +305,8 @@ namespace WebBillPrinter.pop
 				this.DataGrid_DY.CurrentPageIndex = PageGoValue;
 				this.his.FillGrid(this.DataGrid_DY,strWhere,strSort);
 				this.DataGrid_DY.DataBind();
+				// Mono's DataGrid shows a page past the last one empty, where .NET's throws: throw as .NET does.
+				if(this.DataGrid_DY.CurrentPageIndex>=this.DataGrid_DY.PageCount) throw new HttpException("Invalid CurrentPageIndex value.");
 			}
 			catch
 			{
