@@ -24,10 +24,10 @@ install() {
 database() {  # $1 = fresh: drop and load db/schema.sql anew
   local version
   version=$(ls /etc/postgresql | sort -n | tail -n 1)
-  pg_ctlcluster "$version" main start 2>/dev/null || pg_ctlcluster "$version" main status >/dev/null
+  pg_ctlcluster "$version" main status >/dev/null || pg_ctlcluster "$version" main start
   su postgres -c "psql -qAtc \"SELECT 1 FROM pg_roles WHERE rolname='$db'\"" | grep -q 1 ||
     su postgres -c "psql -qc \"CREATE ROLE $db LOGIN PASSWORD '$db'\""
-  [ "${1:-}" = fresh ] && su postgres -c "dropdb --if-exists $db"
+  [ "${1:-}" = fresh ] && su postgres -c "dropdb --if-exists --force $db"
   if ! su postgres -c "psql -qAtc \"SELECT 1 FROM pg_database WHERE datname='$db'\"" | grep -q 1; then
     su postgres -c "createdb -O $db $db"
     PGPASSWORD=$db psql -q -h localhost -U $db -d $db -v ON_ERROR_STOP=1 -f "$top/db/schema.sql"
@@ -35,7 +35,6 @@ database() {  # $1 = fresh: drop and load db/schema.sql anew
 }
 
 start() {
-  stop
   dotnet build "$top/src/WebBillPrinter.csproj" -nologo -v q
   mkdir -p "$run"
   export MONO_IOMAP=all LANG=C.UTF-8
@@ -78,9 +77,9 @@ stop() {
 }
 
 case "${1:-}" in
-  start) install; database; start ;;
+  start) install; stop; database; start ;;
   test)
-    install; database fresh; start
+    install; stop; database fresh; start
     trap stop EXIT
     dotnet test "$top/tests/WebBillPrinter.Tests.csproj" -nologo ;;
   stop) stop ;;
