@@ -31,20 +31,18 @@ public class Page
         WebUtility.HtmlDecode(Regex.Match(Html, $"<[^>]*id=\"{id}\"[^>]*\\s{name}=\"([^\"]*)\"").Groups[1].Value);
 
     /// <summary>The cells of a grid's data rows (the pager row left out).</summary>
-    public List<string[]> Rows(string grid)
-    {
-        var table = Regex.Match(Html, $"<table[^>]*id=\"{grid}\".*?</table>", RegexOptions.Singleline).Value;
-        return Regex.Matches(table, "<tr.*?</tr>", RegexOptions.Singleline).Skip(1)
+    public List<string[]> Rows(string grid) =>
+        Regex.Matches(Table(grid), "<tr.*?</tr>", RegexOptions.Singleline).Skip(1)
             .Select(r => Regex.Matches(r.Value, "<td.*?>(.*?)</td>", RegexOptions.Singleline)
                 .Select(c => WebUtility.HtmlDecode(Regex.Replace(c.Groups[1].Value, "<.*?>", "")).Trim()).ToArray())
             .Where(cells => cells.Length > 1).ToList();
-    }
+
+    string Table(string grid) => Regex.Match(Html, $"<table[^>]*id=\"{grid}\".*?</table>", RegexOptions.Singleline).Value;
 
     /// <summary>Clicks the 选择 link of a grid's data row (0 first).</summary>
     public Task<Page> Select(string grid, int row)
     {
-        var table = Regex.Match(Html, $"<table[^>]*id=\"{grid}\".*?</table>", RegexOptions.Singleline).Value;
-        var target = Regex.Matches(table, @"__doPostBack\(&#39;([^&]*)&#39;")[row].Groups[1].Value;
+        var target = Regex.Matches(Table(grid), @"__doPostBack\(&#39;([^&]*)&#39;")[row].Groups[1].Value;
         return PostBack(target);
     }
 
