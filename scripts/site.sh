@@ -10,7 +10,7 @@ db=webbillprinter
 
 install() {
   local missing=()
-  command -v mono >/dev/null || missing+=(mono-devel)
+  command -v mcs >/dev/null || missing+=(mono-devel)
   command -v fastcgi-mono-server4 >/dev/null || missing+=(mono-fastcgi-server4)
   command -v nginx >/dev/null || missing+=(nginx-light)
   command -v pg_ctlcluster >/dev/null && ls /etc/postgresql/*/main >/dev/null 2>&1 || missing+=(postgresql)
