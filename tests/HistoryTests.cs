@@ -41,6 +41,15 @@ public class HistoryTests(HistoryData data) : IClassFixture<HistoryData>
     }
 
     [Fact]
+    public async Task SearchingWithADateThatIsNoDateAlertsAndKeepsTheList()
+    {
+        var page = await Search(("tb_DateStart", "03/01/2021"), ("tb_DateEnd", "03/02/2021"));
+        var bad = await page.PostBack("btn_Search", ("tb_DateEnd", "三月"));
+        Assert.Contains("alert('日期格式不正确! ')", bad.Html);
+        Assert.Equal(("2", 2), (bad.Text("Label_Count"), bad.Rows("DataGrid_DY").Count));
+    }
+
+    [Fact]
     public async Task GoingToAPageMovesThereAndAMissingPageAlerts()
     {
         var page = await Search(("tb_DateStart", "04/01/2021"), ("tb_DateEnd", "04/01/2021"));

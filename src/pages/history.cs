@@ -174,8 +174,8 @@ namespace WebBillPrinter.pages
 
             try{connectionToAccess.Open();}
             catch{connectionToAccess.Close();return ;}
-            adapt.Fill(objCODataSet,"Tyk_zj");
-            connectionToAccess.Close();
+            try{adapt.Fill(objCODataSet,"Tyk_zj");}
+            finally{connectionToAccess.Close();}
             
             ListItem strType=new ListItem();
             strType.Text="全部";
@@ -246,6 +246,7 @@ namespace WebBillPrinter.pages
 			}
 			catch
 			{
+				connectionToAccess.Close();
 				return intType;
 			}
 			connectionToAccess.Close();
@@ -268,7 +269,17 @@ namespace WebBillPrinter.pages
 
         private void btn_Search_ServerClick(object sender, System.EventArgs e)
         {
-			string strWhere=getSqlWhere();
+			string strWhere;
+			try
+			{
+				strWhere=getSqlWhere();
+			}
+			catch
+			{
+				string strW="日期格式不正确!";
+				Response.Write("<script language=JavaScript>alert('"+strW+" ')</script>");
+				return;
+			}
 			//隐藏Sql
 			hidden_Where.Value=strWhere;
 			ViewState["Where"]=strWhere;
