@@ -1,7 +1,7 @@
 // Stand-in for the Access (Jet) OLE DB provider, compiled into the site assembly in place of
 // System.Data's own System.Data.OleDb. Only the members the site calls. Each command is handed on to
 // PostgreSQL through Npgsql (DBConnectionString is an Npgsql connection string), translating just the
-// Access SQL the site uses: ? parameters, #date# literals, [name] brackets and SELECT TOP n.
+// Access SQL the site uses: ? parameters, #date# literals, [name] brackets, SELECT TOP n and @@IDENTITY.
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -97,7 +97,8 @@ namespace System.Data.OleDb
 
 		static readonly Regex Top = new Regex(@"\bSELECT\s+TOP\s+(\d+)\s+", RegexOptions.IgnoreCase);
 
-		/// <summary>Access SQL to PostgreSQL: ? to @p1.., #d# to '{d}'::timestamp, [x] to x, SELECT TOP n to LIMIT n.</summary>
+		/// <summary>Access SQL to PostgreSQL: ? to @p1.., #d# to '{d}'::timestamp, [x] to x, SELECT TOP n to LIMIT n,
+		/// @@IDENTITY (the connection's last new id) to lastval().</summary>
 		internal static string Translate(string sql)
 		{
 			StringBuilder sb = new StringBuilder();
@@ -119,7 +120,7 @@ namespace System.Data.OleDb
 				else if (c == '?') sb.Append("@p").Append(++n);
 				else if (c != '[' && c != ']') sb.Append(c);
 			}
-			string result = sb.ToString();
+			string result = sb.ToString().Replace("@@IDENTITY", "lastval()");
 			for (Match m = Top.Match(result); m.Success; m = Top.Match(result))
 			{
 				int depth = 0, at = m.Index + m.Length;

@@ -9,7 +9,6 @@ public class PrinterTests
     /// <summary>Prints vouchers from..to as the page's script posts it: KPPZ holds them 10-digit, joined by |.</summary>
     static async Task<Page> Print(Page printer, string policy, int from, int to)
     {
-        await Task.Delay(1100); // the page finds its print again by the print time, to the second
         var vouchers = string.Concat(Enumerable.Range(from, to - from + 1).Select(k => k.ToString("D10") + "|"));
         return await printer.PostBack("OcxAfterPrint", ("KPPZ1", from.ToString()), ("KPPZ2", to.ToString()), ("KPPZ", vouchers), ("BXDH1", policy));
     }
@@ -29,6 +28,20 @@ public class PrinterTests
         Assert.Contains((await Site.Get("pages/default.aspx")).Rows("DataGridHistory"), r => r[1] == time);
         var history = await (await Site.Get("pages/history.aspx")).PostBack("btn_Search");
         Assert.Contains(history.Rows("DataGrid_DY"), r => r[3] == dyid.ToString());
+    }
+
+    [Fact]
+    public async Task APrintKeepsItsVouchersWhenAnotherPrintSharesItsSecondAndPastId32767()
+    {
+        Site.Sql("SELECT setval('dy_dyid_seq', 40000)");
+        var pjid = PJID("机动车保险单");
+        var printer = await Site.Get("pop/printer.aspx?id=" + pjid);
+        var now = DateTime.Now;
+        var second = new DateTime(now.Ticks - now.Ticks % TimeSpan.TicksPerSecond);
+        var others = Enumerable.Range(0, 3).Select(s => Site.AddPrint("货物运输保险单", second.AddSeconds(s))).ToArray();
+        Assert.Null((await Print(printer, "800001", 31, 32)).Location);
+        Assert.Equal("0000000031,0000000032", Site.Sql("SELECT string_agg(KPPZ, ',' ORDER BY KPPZ) FROM PER WHERE DYID = @p0", LastPrint(pjid)));
+        Assert.Equal(0L, Site.Sql("SELECT COUNT(*) FROM PER WHERE DYID = ANY(@p0)", others));
     }
 
     [Fact]

@@ -66,7 +66,7 @@ namespace WebBillPrinter.pop
 					this.NAME.Text=SqlDr["NAME"].ToString();					
 				}
 				catch(Exception Ex){
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);}
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));}
 				finally{SqlCon.Close();}
 				//更新打印页面的数据
 				#endregion
@@ -85,7 +85,7 @@ namespace WebBillPrinter.pop
 					yx_KPPZ.Value=KPPZs;
 				}
 				catch(Exception Ex){
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);}
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));}
 				finally{SqlCon.Close();}
 				//读入未作废的凭证编号数据
 				#endregion
@@ -104,7 +104,7 @@ namespace WebBillPrinter.pop
 					yx_BXDH.Value=BXDHs;
 				}
 				catch(Exception Ex){
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);}
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));}
 				finally{SqlCon.Close();}
 				//读入已发行的保险单编号数据
 				#endregion
@@ -117,10 +117,10 @@ namespace WebBillPrinter.pop
 					
 					SqlDr.Read();
 					if(SqlDr["MAX_VALUE"].ToString()!="")
-						this.BXDH1.Value=(Convert.ToInt64(SqlDr["MAX_VALUE"])+1).ToString();
+						this.BXDH1.Value=getNextString(SqlDr["MAX_VALUE"].ToString());
 				}
 				catch(Exception Ex){
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);}
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));}
 				finally{SqlCon.Close();}
 				//更新打印页面的保险单编号数据
 				#endregion
@@ -163,7 +163,7 @@ namespace WebBillPrinter.pop
 		public void OcxAfterPrint_Click(Object sender,EventArgs e){
 
 			string KPPZ=this.KPPZ.Value;
-			string[] kppzs=KPPZ.Trim('|').Split('|');
+			string[] kppzs=KPPZ.Trim('|').Split(new char[]{'|'},StringSplitOptions.RemoveEmptyEntries);
 
 			if(kppzs.Length>=1){
                 #region 连接数据库建立记录集
@@ -185,22 +185,21 @@ namespace WebBillPrinter.pop
 				}
 				catch(Exception Ex){
 					SqlTran.Rollback();
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);}
-				finally{SqlCon.Close();}
-				//插入打印记录
+					SqlCon.Close();
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));}
+				//插入打印记录; 成功时连接不关, 下面在同一连接上取本次的打印记录号
 				#endregion
 				int DYID=0;
 				#region 获取打印记录
 				try{
-					SqlCon.Open();
-					String strSql="SELECT DYID FROM DY WHERE DYSJ = #"+DYSJ+"#";
+					String strSql="SELECT @@IDENTITY AS DYID";
 					OleDbCommand SqlCmd2=new OleDbCommand(strSql,SqlCon);
 					OleDbDataReader SqlDr=SqlCmd2.ExecuteReader();
 					SqlDr.Read();
-					DYID=Convert.ToInt16(SqlDr["DYID"]);
+					DYID=Convert.ToInt32(SqlDr["DYID"]);
 				}
 				catch(Exception Ex){
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);}
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));}
 				finally{SqlCon.Close();}
 				//获取本次插入的打印记录
 				#endregion
@@ -221,7 +220,7 @@ namespace WebBillPrinter.pop
 				}
 				catch(Exception Ex){
 					SqlTran.Rollback();
-					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Ex.Message);
+					Response.Redirect(System.Configuration.ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(Ex.Message));
 				}
 				finally{SqlCon.Close();}
 				#endregion
