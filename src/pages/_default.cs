@@ -34,7 +34,7 @@ namespace WebBillPrinter.pages
                 }
                 catch (Exception exp)
                 {
-                    Response.Redirect(ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+exp.Message);
+                    Response.Redirect(ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(exp.Message));
                 }
             }
         }
@@ -168,7 +168,7 @@ namespace WebBillPrinter.pages
             }
             catch (Exception exp)
             {
-                Response.Redirect(ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+exp.Message);
+                Response.Redirect(ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(exp.Message));
             }
             finally
             {
@@ -194,7 +194,7 @@ namespace WebBillPrinter.pages
             }
             catch (Exception exp)
             {
-                Response.Redirect(ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+exp.Message);
+                Response.Redirect(ConfigurationSettings.AppSettings.Get("ErrorPageUrl")+"?msg="+Server.UrlEncode(exp.Message));
             }
             finally
             {

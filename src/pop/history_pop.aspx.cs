@@ -215,6 +215,7 @@ namespace WebBillPrinter.pop
 			}
 			catch
 			{
+				myOleCon.Close();
 				return ""; 
 			}
 			myOleCon.Close();
@@ -513,7 +514,7 @@ namespace WebBillPrinter.pop
 			{
 				myOletan.Rollback();											//有一次不成功,则放弃全部操作
 				myOleCon.Close();
-				this.Response.Redirect("../pages/error.aspx?msg=操作失败!" + w.Message );
+				this.Response.Redirect("../pages/error.aspx?msg=操作失败!" + Server.UrlEncode(w.Message) );
 			}
 			myOleCon.Close();
 			//处理作废后显示集合
