@@ -7,10 +7,10 @@ public class PrinterTests
     static object LastPrint(string pjid) => Site.Sql("SELECT MAX(DYID) FROM DY WHERE PJID = @p0", int.Parse(pjid));
 
     /// <summary>Prints vouchers from..to as the page's script posts it: KPPZ holds them 10-digit, joined by |.</summary>
-    static async Task<Page> Print(Page printer, string policy, int from, int to)
+    static Task<Page> Print(Page printer, string policy, int from, int to)
     {
         var vouchers = string.Concat(Enumerable.Range(from, to - from + 1).Select(k => k.ToString("D10") + "|"));
-        return await printer.PostBack("OcxAfterPrint", ("KPPZ1", from.ToString()), ("KPPZ2", to.ToString()), ("KPPZ", vouchers), ("BXDH1", policy));
+        return printer.PostBack("OcxAfterPrint", ("KPPZ1", from.ToString()), ("KPPZ2", to.ToString()), ("KPPZ", vouchers), ("BXDH1", policy));
     }
 
     [Fact]
