@@ -145,7 +145,7 @@ namespace WebBillPrinter.pages
         {
             Response.Redirect("../pop/printer.aspx?id="+this.billID.Value);
         }
-        public void hisotrySrcUrl_Click(object sender, System.EventArgs e)
+        public void historySrcUrl_Click(object sender, System.EventArgs e)
         {
             Response.Redirect("../pop/history.aspx?id="+this.historyID.Value);
         }

@@ -24,7 +24,7 @@
 				</Columns>
 			</asp:DataGrid>
 			<INPUT id="historyID" type="hidden" runat="server">
-			<asp:LinkButton id="historySrcUrl" runat="server" OnClick="hisotrySrcUrl_Click">查看选中打印的详细</asp:LinkButton>
+			<asp:LinkButton id="historySrcUrl" runat="server" OnClick="historySrcUrl_Click">查看选中打印的详细</asp:LinkButton>
 		</form>
 	</body>
 </HTML>
