@@ -67,12 +67,12 @@ namespace WebBillPrinter.pages
 		public void btn_Save_ServerClick(object sender, System.EventArgs e)
 		{
 			//1。取得所有文本内容，并进行格式检查
-			string DBPath=tb_DBPath.Text.ToString().Trim();
-			string SapURL=tb_SapURL.Text.ToString().Trim();
-			string ErrURL=tb_ErroURL.Text.ToString().Trim();
-			string ContrlURL=tb_ContrlURL.Text.ToString().Trim();
-			string ServiceURL=tb_ServiceURL.Text.ToString().Trim();
-			string TimeDis=tb_TimeDis.Text.ToString().Trim();
+			string DBPath=tb_DBPath.Text.Trim();
+			string SapURL=tb_SapURL.Text.Trim();
+			string ErrURL=tb_ErroURL.Text.Trim();
+			string ContrlURL=tb_ContrlURL.Text.Trim();
+			string ServiceURL=tb_ServiceURL.Text.Trim();
+			string TimeDis=tb_TimeDis.Text.Trim();
 
 			//获得主配置文件路径
 			string mainWebConfigFile="/"+ConfigurationSettings.AppSettings["ServerPath"];

@@ -93,7 +93,7 @@ namespace WebBillPrinter.pages
 
 		private string getStartDate()
 		{
-			string  dtstart=tb_DateStart.Text.ToString().Trim();
+			string  dtstart=tb_DateStart.Text.Trim();
 			try
 			{
 				dtstart=(Convert.ToDateTime(dtstart.Trim())).ToString().Trim();
@@ -107,7 +107,7 @@ namespace WebBillPrinter.pages
 
 		private string getEndDate()
 		{
-			string dtend=tb_DateEnd.Text.ToString().Trim();
+			string dtend=tb_DateEnd.Text.Trim();
 			try
 			{
 				dtend=(Convert.ToDateTime(dtend.Trim())).AddDays(1).ToString().Trim();
@@ -126,10 +126,10 @@ namespace WebBillPrinter.pages
             string strSql="  from  HISTORY_IFRAME   ";
 
             //公司名称
-            string dep=ddl_Dep.SelectedValue.ToString().Trim();
+            string dep=ddl_Dep.SelectedValue.Trim();
 
             //票据名称
-            string strID2=tb_PJMB.Text.ToString().Trim();
+            string strID2=tb_PJMB.Text.Trim();
 
             //打印日期
             string dtstart=getStartDate().Trim();
@@ -299,7 +299,7 @@ namespace WebBillPrinter.pages
 		private void btn_PageGo_ServerClick(object sender, System.EventArgs e)
         {
 			int PageStart   =   DataGrid_DY.CurrentPageIndex;//当前的页面位置
-			string strPage  =   tb_PageGo.Text.ToString().Trim();
+			string strPage  =   tb_PageGo.Text.Trim();
 
 			int Page;
 			try
@@ -345,7 +345,7 @@ namespace WebBillPrinter.pages
 
 		private void DataGrid_DY_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-			string strItemID=DataGrid_DY.SelectedItem.Cells[3].Text.ToString().Trim();
+			string strItemID=DataGrid_DY.SelectedItem.Cells[3].Text.Trim();
 
 			hidden_ID.Value=strItemID.Trim();
         }
@@ -354,7 +354,7 @@ namespace WebBillPrinter.pages
 		{
 			try
 			{
-				string strID=DataGrid_DY.SelectedItem.Cells[3].Text.ToString().Trim();
+				string strID=DataGrid_DY.SelectedItem.Cells[3].Text.Trim();
 				hidden_ID.Value=strID.Trim();
 			}
 			catch
@@ -365,7 +365,7 @@ namespace WebBillPrinter.pages
 
 		public void Link_More_Click(object sender, System.EventArgs e)
 		{
-			string strID=hidden_ID.Value.ToString().Trim();
+			string strID=hidden_ID.Value.Trim();
 			Response.Redirect("../pop/history.aspx?id="+strID.Trim());
 		}
     }

@@ -82,7 +82,7 @@ namespace WebBillPrinter.pop
 		{
 			try
 			{
-				m_strDYID = Convert.ToInt64(this.Page.Request.QueryString["id"].ToString().Trim()).ToString();
+				m_strDYID = Convert.ToInt64(this.Page.Request.QueryString["id"].Trim()).ToString();
 			}
 			catch
 			{this.Response.Redirect("../pages/history.aspx");}
@@ -143,9 +143,9 @@ namespace WebBillPrinter.pop
 			string strReturn;
 			strReturn = "  from  HISTORY_POP   " ;
 			strReturn = strReturn + "   where DYID" + "=" + this.m_strDYID.Trim()  + "  "; 		//先添加子查询条件
-			string strZFSM = this.ddl_ZF.SelectedValue.ToString().ToLower().Trim();
-			string strKPPZ = this.tb_KPPZ.Text.ToString().Trim();
-			string strBXDH = this.tb_BXDH.Text.ToString().Trim();
+			string strZFSM = this.ddl_ZF.SelectedValue.ToLower().Trim();
+			string strKPPZ = this.tb_KPPZ.Text.Trim();
+			string strBXDH = this.tb_BXDH.Text.Trim();
 			if(strZFSM.Trim() != "all")
 				strReturn = strReturn + "  and ZFSM='" + strZFSM.Trim().Replace("'","''") + "'" + "  "; 
 			if(strKPPZ.Trim() != "")
@@ -284,7 +284,7 @@ namespace WebBillPrinter.pop
 		{
 			int OldPageIndex = this.DataGrid_DY.CurrentPageIndex;
 
-			string PageGoString = tb_PageGo.Text.ToString().Trim();
+			string PageGoString = tb_PageGo.Text.Trim();
 			int PageGoValue;
 			string strPagGo;
 			
@@ -341,8 +341,8 @@ namespace WebBillPrinter.pop
 			{
 				string strKPPZ;
 				string strID;
-				strKPPZ = this.DataGrid_DY.SelectedItem.Cells[5].Text.ToString().Trim();	//获取选中行中的凭证号
-				strID = this.DataGrid_DY.SelectedItem.Cells[4].Text.ToString().Trim();		//获取选中行中的打印记录号
+				strKPPZ = this.DataGrid_DY.SelectedItem.Cells[5].Text.Trim();	//获取选中行中的凭证号
+				strID = this.DataGrid_DY.SelectedItem.Cells[4].Text.Trim();		//获取选中行中的打印记录号
 				this.hidden_KPPZ.Value = strKPPZ.Trim();
 				this.hidden_ID.Value = strID.Trim();
 			}
@@ -368,8 +368,8 @@ namespace WebBillPrinter.pop
 			//操作前的设置
 			int OldPageIndex = this.DataGrid_DY.CurrentPageIndex;		//作废操作前的页面PgIndex值
 			//开始作废过程
-			strID   = this.hidden_ID.Value.ToString().Trim();		//获取传递的参数DYID值
-			strKPPZ = this.hidden_KPPZ.Value.ToString().Trim();		//获取传递的参数KPPZ值
+			strID   = this.hidden_ID.Value.Trim();		//获取传递的参数DYID值
+			strKPPZ = this.hidden_KPPZ.Value.Trim();		//获取传递的参数KPPZ值
 			if(strID.Trim() != this.m_strDYID.Trim()) 
 				this.Response.Redirect("../pages/error.aspx?msg=页面参数与选取的票据不符,作废操作无效!");	//比较操作表头和操作记录所属批次,不符合则无效
 			else
@@ -457,8 +457,8 @@ namespace WebBillPrinter.pop
 		/// <param name="e"></param>
 		public void Link_DelMany_Click(Object sender, EventArgs e)
 		{
-			string strStartKP = this.tb_StartKP.Text.ToString().Trim();		//起始批量开票凭证号
-			string strEndKP   = this.tb_EndKP.Text.ToString().Trim();		//结束批量开票凭证号
+			string strStartKP = this.tb_StartKP.Text.Trim();		//起始批量开票凭证号
+			string strEndKP   = this.tb_EndKP.Text.Trim();		//结束批量开票凭证号
 			DateTime ZFSJ=System.DateTime.Now;								//作废时间
 			//操作前的设置
 			int OldPageIndex = this.DataGrid_DY.CurrentPageIndex;			//作废操作前的页面PgIndex值
@@ -503,8 +503,8 @@ namespace WebBillPrinter.pop
 					UInt64 OPKPZ=uintStartKP+i;											//开票凭证号操作值
 					string opKPZ=OPKPZ.ToString().Trim().PadLeft(10,'0');				//开票凭证号SQL操作字符串
 					string strSql = " update PER set ZFID=2, ZFSJ='" + ZFSJ.ToString().Trim() + "'   " ;	//刷新操作
-					strSql = strSql + Convert.ToString("  where (((PER.ZFID)=1) AND ((PER.DYID)=") + this.m_strDYID.Trim() 
-						+Convert.ToString(") AND ((PER.KPPZ)='") + opKPZ.Trim() +Convert.ToString("'))  ");		//SQL作废条件语句
+					strSql = strSql + "  where (((PER.ZFID)=1) AND ((PER.DYID)=" + this.m_strDYID.Trim() 
+						+") AND ((PER.KPPZ)='" + opKPZ.Trim() +"'))  ";		//SQL作废条件语句
 					myOleCmd.CommandText=strSql;									//进行该凭证号的作废操作
 					myOleCmd.ExecuteNonQuery();
 				}
