@@ -152,8 +152,7 @@ namespace WebBillPrinter.pages
 
         private void DataGridBills_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            DataTable dtBills=new DataTable("Bills");
-            dtBills=refreshBillsDataGrid();
+            DataTable dtBills=refreshBillsDataGrid();
             string connectionSource=ConfigurationSettings.AppSettings.Get("DBConnectionString");
             OleDbConnection connectionToAccess=new OleDbConnection(connectionSource);
             try
@@ -178,8 +177,7 @@ namespace WebBillPrinter.pages
 
         private void DataGridHistory_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            DataTable dtHistory=new DataTable("History");
-            dtHistory=refreshHistoryDataGrid();
+            DataTable dtHistory=refreshHistoryDataGrid();
             string connectionSource=ConfigurationSettings.AppSettings.Get("DBConnectionString");
             OleDbConnection connectionToAccess=new OleDbConnection(connectionSource);
             try

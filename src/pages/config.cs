@@ -79,7 +79,7 @@ namespace WebBillPrinter.pages
 
 			try
 			{
-				ulong i=Convert.ToUInt64(TimeDis);
+				Convert.ToUInt64(TimeDis);
 			}
 			catch
 			{

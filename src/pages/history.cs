@@ -184,7 +184,6 @@ namespace WebBillPrinter.pages
 
             foreach(DataRow dr in objCODataSet.Tables["Tyk_zj"].Rows)
             {
-                string tpID=dr["GSID"].ToString().Trim();//取得公司的ID号
                 string tpN=dr["NAME"].ToString().Trim();//取得公司名称
                 ListItem li=new ListItem();
                 li.Text=tpN.Trim();

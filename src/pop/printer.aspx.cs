@@ -79,8 +79,7 @@ namespace WebBillPrinter.pop
 					OleDbDataReader SqlDr=SqlCmd.ExecuteReader();
 					
 					while(SqlDr.Read()){
-						string KPPZ=SqlDr["KPPZ"].ToString()+"|";
-						KPPZs=KPPZs+KPPZ;
+						KPPZs=KPPZs+SqlDr["KPPZ"].ToString()+"|";
 					}
 					yx_KPPZ.Value=KPPZs;
 				}
@@ -98,8 +97,7 @@ namespace WebBillPrinter.pop
 					OleDbDataReader SqlDr=SqlCmd.ExecuteReader();
 					
 					while(SqlDr.Read()){
-						string BXDH=SqlDr["BXDH"].ToString()+"|";
-						BXDHs=BXDHs+BXDH;
+						BXDHs=BXDHs+SqlDr["BXDH"].ToString()+"|";
 					}
 					yx_BXDH.Value=BXDHs;
 				}
@@ -162,8 +160,7 @@ namespace WebBillPrinter.pop
 		#endregion
 		public void OcxAfterPrint_Click(Object sender,EventArgs e){
 
-			string KPPZ=this.KPPZ.Value;
-			string[] kppzs=KPPZ.Trim('|').Split(new char[]{'|'},StringSplitOptions.RemoveEmptyEntries);
+			string[] kppzs=this.KPPZ.Value.Trim('|').Split(new char[]{'|'},StringSplitOptions.RemoveEmptyEntries);
 
 			if(kppzs.Length>=1){
                 #region 连接数据库建立记录集
@@ -233,18 +230,17 @@ namespace WebBillPrinter.pop
 		/// <param name="parm">当前的字符串</param>
 		/// <returns></returns>
 		private string getNextString(string parm){
-			string parm_before=parm;
-			int zeroCount=getZeroCount(parm_before); 	//parm_before中位于最前面的0的个数
-			long parm_int=getEffectiveInt(parm_before);	//parm_before除去了最前面的0之外剩下的部分
+			int zeroCount=getZeroCount(parm); 	//parm中位于最前面的0的个数
+			long parm_int=getEffectiveInt(parm);	//parm除去了最前面的0之外剩下的部分
 			long parm_int_next=parm_int+1;
 			int int_L1=parm_int.ToString().Length;		//parm_int的位数
 			int int_L2=parm_int_next.ToString().Length;	//parm_int+1的位数
 			string result=parm_int_next.ToString();
 
-			if(int_L1==int_L2){	//如果增加了1之后，还是那么多位数，则增加1得到的数值的字符串的长度和parm_before的字符串的长度一致
+			if(int_L1==int_L2){	//如果增加了1之后，还是那么多位数，则增加1得到的数值的字符串的长度和parm的字符串的长度一致
 				for(int i=0;i<zeroCount;i++)
 					result="0"+result;
-			}else{	//如果增加了1之后，变成多位数了，则增加1得到的数值的字符串补上0的数量是：parm_before的字符串的长度和增加1得到的数值字符串的长度比较，得到相差的数值。
+			}else{	//如果增加了1之后，变成多位数了，则增加1得到的数值的字符串补上0的数量是：parm的字符串的长度和增加1得到的数值字符串的长度比较，得到相差的数值。
 				for(int i=0;i<zeroCount-1;i++)
 					result="0"+result;
 			}
@@ -256,17 +252,15 @@ namespace WebBillPrinter.pop
 		/// <param name="parm"></param>
 		/// <returns></returns>
 		private long getEffectiveInt(string parm){
-			string parm_before=parm;
-			int zeroCount=getZeroCount(parm_before);
-			return Convert.ToInt64(parm_before.Substring(zeroCount,parm_before.Length-zeroCount));
+			int zeroCount=getZeroCount(parm);
+			return Convert.ToInt64(parm.Substring(zeroCount,parm.Length-zeroCount));
 		}
 
 		private int getZeroCount(string parm){
 			int count=0;
-			string parm_before=parm;
 			while(true)
-				if(parm_before.Length>1 && parm_before.Substring(0,1)=="0"){
-					parm_before=parm_before.Substring(1,parm_before.Length-1);	//去掉最前面的一位
+				if(parm.Length>1 && parm.Substring(0,1)=="0"){
+					parm=parm.Substring(1,parm.Length-1);	//去掉最前面的一位
 					count++;			//如果最前面为0，则添加到计数里面
 				}else{
 					break;
