@@ -93,10 +93,6 @@ namespace WebBillPrinter.pages
 
                 return dtBills;
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 connectionToAccess.Close(); 
@@ -131,10 +127,6 @@ namespace WebBillPrinter.pages
                 this.DataGridHistory.DataBind();
 
                 return dtHistory;
-            }
-            catch
-            {
-                throw;
             }
             finally
             {

@@ -45,10 +45,6 @@ namespace WebBillPrinter.pages
                 strBody=strBody+"</table>";
                 connectionToAccess.Close();
             }
-            catch
-            {
-                throw;
-            }
             finally
             {
                 connectionToAccess.Close();
