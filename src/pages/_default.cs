@@ -75,16 +75,16 @@ namespace WebBillPrinter.pages
             {
                 connectionToAccess.Open();
                 string mySqlString="SELECT * FROM DEFAULT_BILLS";
-                OleDbCommand PJMB=new OleDbCommand(mySqlString,connectionToAccess);
-                OleDbDataReader readerBills=PJMB.ExecuteReader();
-                DataRow demo;
+                OleDbCommand commandBills=new OleDbCommand(mySqlString,connectionToAccess);
+                OleDbDataReader readerBills=commandBills.ExecuteReader();
+                DataRow row;
                 while(readerBills.Read())
                 {
-                    demo=dtBills.NewRow();
-                    demo["票据名称"]=readerBills["PJMB"];
-                    demo["所属保险公司"]=readerBills["NAME"];
-                    demo["创建时间"]=readerBills["CJSJ"];
-                    dtBills.Rows.Add(demo);
+                    row=dtBills.NewRow();
+                    row["票据名称"]=readerBills["PJMB"];
+                    row["所属保险公司"]=readerBills["NAME"];
+                    row["创建时间"]=readerBills["CJSJ"];
+                    dtBills.Rows.Add(row);
                 }
                 connectionToAccess.Close();
 
@@ -111,15 +111,15 @@ namespace WebBillPrinter.pages
             {
                 connectionToAccess.Open();
                 string mySqlString="SELECT * FROM DEFAULT_HISTORY";
-                OleDbCommand PJMB=new OleDbCommand(mySqlString,connectionToAccess);
-                OleDbDataReader readerHistory=PJMB.ExecuteReader();
-                DataRow demo;
+                OleDbCommand commandHistory=new OleDbCommand(mySqlString,connectionToAccess);
+                OleDbDataReader readerHistory=commandHistory.ExecuteReader();
+                DataRow row;
                 while(readerHistory.Read())
                 {
-                    demo=dtHistory.NewRow();
-                    demo["打印时间"]=readerHistory["DYSJ"];
-                    demo["票据名称"]=readerHistory["PJMB"];
-                    dtHistory.Rows.Add(demo);
+                    row=dtHistory.NewRow();
+                    row["打印时间"]=readerHistory["DYSJ"];
+                    row["票据名称"]=readerHistory["PJMB"];
+                    dtHistory.Rows.Add(row);
                 }
                 connectionToAccess.Close();
 
@@ -151,9 +151,9 @@ namespace WebBillPrinter.pages
             {
                 connectionToAccess.Open();
                 string mySqlString="SELECT PJID FROM PJ WHERE PJMB = ?";
-                OleDbCommand PJMB=new OleDbCommand(mySqlString,connectionToAccess);
-                PJMB.Parameters.AddWithValue("@PJMB",dtBills.Rows[this.DataGridBills.SelectedIndex].ItemArray[0].ToString());
-                OleDbDataReader readerBills=PJMB.ExecuteReader();
+                OleDbCommand commandBills=new OleDbCommand(mySqlString,connectionToAccess);
+                commandBills.Parameters.AddWithValue("@PJMB",dtBills.Rows[this.DataGridBills.SelectedIndex].ItemArray[0].ToString());
+                OleDbDataReader readerBills=commandBills.ExecuteReader();
                 readerBills.Read();
                 this.billID.Value=readerBills["PJID"].ToString();
             }
@@ -176,9 +176,9 @@ namespace WebBillPrinter.pages
             {
                 connectionToAccess.Open();
                 string mySqlString="SELECT DYID FROM DY WHERE DYSJ = ?";
-                OleDbCommand PJMB=new OleDbCommand(mySqlString,connectionToAccess);
-                PJMB.Parameters.Add("@DYSJ",OleDbType.Date).Value=Convert.ToDateTime(dtHistory.Rows[this.DataGridHistory.SelectedIndex].ItemArray[0].ToString());
-                OleDbDataReader readerHistory=PJMB.ExecuteReader();
+                OleDbCommand commandHistory=new OleDbCommand(mySqlString,connectionToAccess);
+                commandHistory.Parameters.Add("@DYSJ",OleDbType.Date).Value=Convert.ToDateTime(dtHistory.Rows[this.DataGridHistory.SelectedIndex].ItemArray[0].ToString());
+                OleDbDataReader readerHistory=commandHistory.ExecuteReader();
                 readerHistory.Read();
                 this.historyID.Value=readerHistory["DYID"].ToString();
             }

@@ -26,16 +26,16 @@ namespace WebBillPrinter.pages
                 connectionToAccess.Open();
                 string mySqlString="SELECT * FROM QA";
                 OleDbCommand quesList=new OleDbCommand(mySqlString,connectionToAccess);
-                OleDbDataReader readerBills=quesList.ExecuteReader();
+                OleDbDataReader readerQA=quesList.ExecuteReader();
                 string strItem="";
                 string strID="";
                 string strQ="";
                 string strA="";
-                while (readerBills.Read())
+                while (readerQA.Read())
                 {
-                    strID=readerBills["ID"].ToString();
-                    strQ=readerBills["Q"].ToString();
-                    strA=readerBills["A"].ToString();
+                    strID=readerQA["ID"].ToString();
+                    strQ=readerQA["Q"].ToString();
+                    strA=readerQA["A"].ToString();
 
                     strItem="<tr><td width='25px' align='right'><img id=img"+strID+" src='../images/IconHelpBlank16Padded.gif' align='absMiddle'></td><td>"+strQ+"</td><tr>";
                     strItem=strItem+"<tr><td></td><td><div id=div"+strID+">"+strA+"</td></tr>";

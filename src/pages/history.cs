@@ -82,8 +82,8 @@ namespace WebBillPrinter.pages
 			//绑定数据
 			DataGrid_DY.DataBind();
 
-			string intType=countIt(strWhere).ToString().Trim();
-			Label_Count.Text  =   intType;
+			string strRowCount=countIt(strWhere).ToString().Trim();
+			Label_Count.Text  =   strRowCount;
 			ShowGridPageInfo();
 			tb_PageGo.Text  =   "";
 
@@ -129,13 +129,13 @@ namespace WebBillPrinter.pages
             string dep=ddl_Dep.SelectedValue.Trim();
 
             //票据名称
-            string strID2=tb_PJMB.Text.Trim();
+            string strPJMB=tb_PJMB.Text.Trim();
 
             //打印日期
             string dtstart=getStartDate().Trim();
             string dtend=getEndDate().Trim();
 
-            strSql=strSql+"   where PJMB like '%"+strID2.Trim().Replace("'","''")+"%'  ";
+            strSql=strSql+"   where PJMB like '%"+strPJMB.Trim().Replace("'","''")+"%'  ";
             strSql=strSql+"  and DYSJ>=#"+Convert.ToDateTime(dtstart)+"# and DYSJ<#"+Convert.ToDateTime(dtend)+"#   ";
 
             if (dep.Trim()!="0")  strSql=strSql+"  and NAME='"+dep.Trim().Replace("'","''")+"'  ";
@@ -177,10 +177,10 @@ namespace WebBillPrinter.pages
             try{adapt.Fill(objCODataSet,"Tyk_zj");}
             finally{connectionToAccess.Close();}
             
-            ListItem strType=new ListItem();
-            strType.Text="全部";
-            strType.Value="0";
-            ddl.Items.Add(strType);
+            ListItem liAll=new ListItem();
+            liAll.Text="全部";
+            liAll.Value="0";
+            ddl.Items.Add(liAll);
 
             foreach(DataRow dr in objCODataSet.Tables["Tyk_zj"].Rows)
             {
@@ -229,8 +229,8 @@ namespace WebBillPrinter.pages
 
         public int countIt(string strSql)
 		{
-			int intType=0;
-			string strType="0";
+			int intCount=0;
+			string strCount="0";
 			string strC=" select count(*) "+strSql+" ";
 											
 			String connectionSource=ConfigurationSettings.AppSettings["DBConnectionString"];
@@ -241,17 +241,17 @@ namespace WebBillPrinter.pages
 			try
 			{
 				connectionToAccess.Open();	
-				strType=cmd.ExecuteScalar().ToString().Trim();
+				strCount=cmd.ExecuteScalar().ToString().Trim();
 			}
 			catch
 			{
 				connectionToAccess.Close();
-				return intType;
+				return intCount;
 			}
 			connectionToAccess.Close();
-			intType=Convert.ToInt32(strType.Trim());
+			intCount=Convert.ToInt32(strCount.Trim());
 
-			return intType;
+			return intCount;
 		}
 
         private void DataGrid_DY_PageIndexChanged(object source, System.Web.UI.WebControls.DataGridPageChangedEventArgs e)
@@ -289,8 +289,8 @@ namespace WebBillPrinter.pages
 
             DataGrid_DY.DataBind();
 
-            string intType=countIt(strWhere).ToString().Trim();
-            Label_Count.Text  =   intType;
+            string strRowCount=countIt(strWhere).ToString().Trim();
+            Label_Count.Text  =   strRowCount;
             ShowGridPageInfo();
 			SetHiddenValue();
         }
@@ -300,10 +300,10 @@ namespace WebBillPrinter.pages
 			int PageStart   =   DataGrid_DY.CurrentPageIndex;//当前的页面位置
 			string strPage  =   tb_PageGo.Text.Trim();
 
-			int Page;
+			int PageGoValue;
 			try
 			{
-				Page=Convert.ToInt32(strPage.Trim())-1;
+				PageGoValue=Convert.ToInt32(strPage.Trim())-1;
 			}
 			catch
 			{
@@ -320,7 +320,7 @@ namespace WebBillPrinter.pages
 			
 			try
 			{
-				DataGrid_DY.CurrentPageIndex   =   Page;
+				DataGrid_DY.CurrentPageIndex   =   PageGoValue;
 				FillGrid(DataGrid_DY,strWhere,strSort);	
 				DataGrid_DY.DataBind();
 				// Mono's DataGrid shows a page past the last one empty, where .NET's throws: throw as .NET does.
