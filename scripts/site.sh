@@ -24,7 +24,10 @@ install() {
 database() {  # $1 = fresh: drop and load db/schema.sql anew
   local version
   version=$(ls /etc/postgresql | sort -n | tail -n 1)
-  pg_ctlcluster "$version" main status >/dev/null || pg_ctlcluster "$version" main start
+  if ! pg_isready -q; then  # a server killed with its session leaves its pid files, and a later process with that pid passes for it
+    rm -f "/var/lib/postgresql/$version/main/postmaster.pid" "/var/run/postgresql/$version-main.pid" /var/run/postgresql/.s.PGSQL.*.lock
+    pg_ctlcluster "$version" main start
+  fi
   su postgres -c "psql -qAtc \"SELECT 1 FROM pg_roles WHERE rolname='$db'\"" | grep -q 1 ||
     su postgres -c "psql -qc \"CREATE ROLE $db LOGIN PASSWORD '$db'\""
   [ "${1:-}" = fresh ] && su postgres -c "dropdb --if-exists --force $db"
